@@ -4,7 +4,6 @@ using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Input;
 using System.Windows.Media.Animation;
-using Flow.Schema.AppProcObbLibrary.AppObb;
 using Flow.Core;
 using Microsoft.Win32;
 using Flow.Core.WinSDKHelpers;

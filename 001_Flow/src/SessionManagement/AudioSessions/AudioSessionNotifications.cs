@@ -1,8 +1,6 @@
 using Flow.AdvController;
 using Flow.Core;
-using Flow.Core.CopyPasteCore;
 using Flow.Core.Utilities;
-using Flow.Server;
 using Flow.Shared.Utilities;
 using NAudio.CoreAudioApi;
 using NAudio.CoreAudioApi.Interfaces;
