@@ -415,9 +415,10 @@ namespace Flow.SessionManagement.AudioSessions
                             KeyValuePair<string, NAudioEventCallbacks> elem = _audioNotifications.ElementAt(i);
                             NAudioEventCallbacks callback = elem.Value;
 
-                            // The process match is a prefix test on the key text. Sessions whose
-                            // outputMode is still -1 are never used to restore a mode.
-                            if (!key.StartsWith(callback.processId.ToString()) && callback.outputMode != -1)
+                            // The process match is on the key's "processId-" part, so process 12 is
+                            // not taken for 123. Sessions whose outputMode is still -1 are never used
+                            // to restore a mode.
+                            if (!key.StartsWith(callback.processId.ToString() + "-") && callback.outputMode != -1)
                             {
 
                                 int mode = callback.outputMode;
