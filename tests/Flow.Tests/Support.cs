@@ -112,6 +112,7 @@ namespace Flow.Tests
         {
             get
             {
+                Directory.CreateDirectory(GlobalDefinitions.FlowDirectory);
                 using (FileStream stream = new FileStream(Path.Combine(GlobalDefinitions.FlowDirectory, "Flow.log"), FileMode.OpenOrCreate, FileAccess.Read, FileShare.ReadWrite))
                 using (StreamReader reader = new StreamReader(stream))
                     return reader.ReadToEnd();
