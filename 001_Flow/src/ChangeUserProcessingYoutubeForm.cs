@@ -134,7 +134,7 @@ namespace Flow {
             {
                 if (_IsMouseOverControl)
                 {
-                    SendMessage(this.tableLayoutPanel2.Handle, m.Msg, m.WParam.ToInt32(), m.LParam.ToInt32());
+                    SendMessage(this.tableLayoutPanel2.Handle, m.Msg, unchecked((int)m.WParam.ToInt64()), unchecked((int)m.LParam.ToInt64()));
                     return true;
                 }
             }

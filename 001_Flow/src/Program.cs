@@ -27,9 +27,9 @@ namespace Flow
                 new CommandLine(args);
                 if (CommandLine.UninstallInProgress)
                 {
-                    // Uninstall ends every process named Flow in every user session, then exits
-                    // without showing any window.
-                    foreach (Process p in Process.GetProcessesByName("Flow"))
+                    // Uninstall ends every other process named Flow in every user session, then
+                    // exits without showing any window.
+                    foreach (Process p in Process.GetProcessesByName("Flow").Where(c => c.Id != Process.GetCurrentProcess().Id))
                     {
                         p.Kill();
                     }

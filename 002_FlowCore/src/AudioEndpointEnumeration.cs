@@ -24,7 +24,7 @@ namespace Flow.Core {
         public static List<MMDevice> GetSupportedEndpoints(DataFlow dataFlow, DeviceState deviceState, bool allowUnsupported) {
             try {
                 List<MMDevice> deviceList = new List<MMDevice>();
-                MMDeviceEnumerator enumerator = new MMDeviceEnumerator();
+                using MMDeviceEnumerator enumerator = new MMDeviceEnumerator();
 
                 foreach (MMDevice dev in enumerator.EnumerateAudioEndPoints(dataFlow, deviceState)) {
                     try {

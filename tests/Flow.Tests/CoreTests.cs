@@ -92,6 +92,12 @@ namespace Flow.Tests
                     world.Devices(Speakers, Headphones, Microphone, "capture {line} active 4 - - Line In");
                     TestWorld.Until(() => messages.Contains("render unplugged {hp}") && messages.Contains("capture unplugged {hp}"));
                     Assert.Single(messages, m => m.StartsWith("default"));
+
+                    // A device gone again before its lookup is not announced.
+                    int count = messages.Count;
+                    client.OnDeviceStateChanged("{gone}", DeviceState.Active);
+                    Assert.Equal(count, messages.Count);
+                    Assert.DoesNotContain("[FATALERROR]", world.LogSince);
                 }
                 finally
                 {

@@ -79,9 +79,14 @@ namespace Flow.Tests
             using (var world = new TestWorld())
             {
                 Process running = Process.GetProcessById(world.Program("Flow"));
-                Process uninstall = Process.Start(new ProcessStartInfo("mono", "\"" + typeof(FormMain).Assembly.Location + "\" /uninstall") { UseShellExecute = false });
+                // Started as the README starts Flow, so the uninstaller is a Flow process too.
+                string runtime = Path.Combine(world.Folder, "runtime", "Flow");
+                Directory.CreateDirectory(Path.GetDirectoryName(runtime));
+                File.Copy("/usr/bin/mono-sgen", runtime);
+                Process uninstall = Process.Start(new ProcessStartInfo(runtime, "\"" + typeof(FormMain).Assembly.Location + "\" /uninstall") { UseShellExecute = false });
                 Assert.True(uninstall.WaitForExit(30000));
                 Assert.True(running.WaitForExit(5000));
+                Assert.Equal(0, uninstall.ExitCode);
                 Assert.DoesNotContain("Tray icon", world.LogSince);
             }
         }

@@ -226,18 +226,18 @@ namespace Flow.Core.Client
                         PlugEvent = true;
                     }
 
-                    // FirstOrDefault gives null when no active device has this id; the next line
-                    // then throws and the catch logs it as a fatal error.
-                    var device = new MMDeviceEnumerator().EnumerateAudioEndPoints(DataFlow.All, DeviceState.Active).Where((x) => x.ID == deviceId).FirstOrDefault();
+                    // FirstOrDefault gives null when no active device has this id any more; no
+                    // added message is sent for it then.
+                    using var enumerator = new MMDeviceEnumerator();
+                    var device = enumerator.EnumerateAudioEndPoints(DataFlow.All, DeviceState.Active).Where((x) => x.ID == deviceId).FirstOrDefault();
 
-                    // Every non-render device, including a null result from a failed lookup, is
-                    // reported as a capture device.
-                    if (device.DataFlow == DataFlow.Render)
+                    // Every other device that was found is reported as a capture device.
+                    if (device?.DataFlow == DataFlow.Render)
                     {
                         AudioMediator.Instance.NotifyColleagues(Messages.RenderDeviceAdded, device);
 
                     }
-                    else
+                    else if (device != null)
                     {
                         AudioMediator.Instance.NotifyColleagues(Messages.CaptureDeviceAdded, device);
                     }
@@ -268,8 +268,12 @@ namespace Flow.Core.Client
                             Messages.CaptureDeviceUnplugged,
                             deviceId);
                 }
-                catch (Exception)
+                catch (Exception ex)
                 {
+                    FlowLog.Log(
+                        "Flow.NAudio.NotificationClientImplementation.OnDeviceStateChanged",
+                        Severity.FATALERROR,
+                        ex);
                 }
             }
 

@@ -46,11 +46,10 @@ namespace Flow.SessionManagement.AudioSessions
         [HandleProcessCorruptedStateExceptions]
         public void ResetMediaSessionMonitoring()
         {
-            // This check-then-increment keeps a second reset from starting while one is still
+            // The atomic compare-and-set keeps a second reset from starting while one is still
             // running. The counter goes back to 0 in the finally, after the rebuild is queued.
-            if (resetmonitoringInUse == 0)//this code executes if resetmonitoringInUse = 0
+            if (Interlocked.CompareExchange(ref resetmonitoringInUse, 1, 0) == 0)//this code executes if resetmonitoringInUse = 0
             {
-                Interlocked.Increment(ref resetmonitoringInUse);
                 FlowLog.Log("Flow.AudioSessionNotifications.ResetMediaSessionMonitoring", Severity.Info, "Reset sessions initialized");
                 var th = new Thread(() =>
                 {
@@ -61,6 +60,7 @@ namespace Flow.SessionManagement.AudioSessions
                     // Walks backwards because entries are removed inside the loop. Each COM event
                     // client is unregistered before its entry is dropped, so no callbacks arrive
                     // for untracked sessions.
+                    lock (callbackLock)
                     for (int p = _audioNotifications.Count - 1; p >= 0; p--)
                     {
                     // Destroy COM objects when closing
@@ -134,7 +134,9 @@ namespace Flow.SessionManagement.AudioSessions
 
                             string key = session.GetProcessID.ToString() + "-" + device.ID;
 
-                            if (!_audioNotifications.ContainsKey(key))
+                            bool tracked;
+                            lock (callbackLock) tracked = _audioNotifications.ContainsKey(key);
+                            if (!tracked)
                             {
                                 var sessionEvents = new NAudioEventCallbacks();
                                 sessionEvents.processId = (int)session.GetProcessID;
@@ -160,7 +162,7 @@ namespace Flow.SessionManagement.AudioSessions
                                 // are logged and not registered.
                                 if (sessionEvents.programType == (int)ProcessTypes.Voice || sessionEvents.programType == (int)ProcessTypes.Voip || sessionEvents.programType == (int)ProcessTypes.Video)
                                 {
-                                    _audioNotifications.Add(sessionEvents.key, sessionEvents);
+                                    lock (callbackLock) _audioNotifications.Add(sessionEvents.key, sessionEvents);
                                     // The entry is added before RegisterEventClient, so an event
                                     // arriving straight away can already find its key.
                                     sessionEvents.audioSession.RegisterEventClient(sessionEvents);
@@ -236,7 +238,9 @@ namespace Flow.SessionManagement.AudioSessions
 
                         string key = _processId.ToString() + "-" + _device.ID;
 
-                        if (!_audioNotifications.ContainsKey(key))
+                        bool tracked;
+                        lock (callbackLock) tracked = _audioNotifications.ContainsKey(key);
+                        if (!tracked)
                         {
                             var notifications = new NAudioEventCallbacks();
                             notifications.processId = _processId;
@@ -279,9 +283,10 @@ namespace Flow.SessionManagement.AudioSessions
                                                 FormMain.Instance.Invoke((Action)delegate
 
                                             {
-                                                if (!_audioNotifications.ContainsKey(key))
+                                                lock (callbackLock) tracked = _audioNotifications.ContainsKey(key);
+                                                if (!tracked)
                                                     {
-                                                        _audioNotifications.Add(notifications.key, notifications);// This is the session change!!!
+                                                        lock (callbackLock) _audioNotifications.Add(notifications.key, notifications);// This is the session change!!!
                                                         session.RegisterEventClient(notifications);
 
                                                         // The mode may only become known after the delay, so
@@ -313,7 +318,7 @@ namespace Flow.SessionManagement.AudioSessions
                                     }
                                 }
 
-                                _audioNotifications.Add(notifications.key, notifications);
+                                lock (callbackLock) _audioNotifications.Add(notifications.key, notifications);
                                 session.RegisterEventClient(notifications);
                                 FlowLog.Log("Flow.AudioSessionNotifications.OnSessionCreated", Severity.Info, $"Process Id={notifications.processId} Process added={notifications.processName}");
 
@@ -366,7 +371,7 @@ namespace Flow.SessionManagement.AudioSessions
                 busy.Reset();
                 try
                 {
-                    _audioNotifications.TryGetValue(key, out voiceCall);
+                    lock (callbackLock) _audioNotifications.TryGetValue(key, out voiceCall);
                     // The loop only runs when key is still tracked. A repeated call for an entry
                     // already removed changes nothing here, but it still reaches the -1 path.
                     if (voiceCall != null && voiceCall.key == key)
@@ -378,6 +383,7 @@ namespace Flow.SessionManagement.AudioSessions
                         // This goes through FormMain.Instance.sessionMgr.audioSessions rather than
                         // this instance's dictionary. It uses ToList() so entries can be removed
                         // while iterating.
+                        lock (callbackLock)
                         foreach (KeyValuePair<string, NAudioEventCallbacks> item in FormMain.Instance.sessionMgr.audioSessions._audioNotifications.Where(kvp => kvp.Value.processId == procId).ToList())
                         {
                             item.Value.audioSession.UnRegisterEventClient(item.Value);
@@ -412,7 +418,8 @@ namespace Flow.SessionManagement.AudioSessions
                         try
                         {// Problem sessions may not be state false
 
-                            KeyValuePair<string, NAudioEventCallbacks> elem = _audioNotifications.ElementAt(i);
+                            KeyValuePair<string, NAudioEventCallbacks> elem;
+                            lock (callbackLock) elem = _audioNotifications.ElementAt(i);
                             NAudioEventCallbacks callback = elem.Value;
 
                             // The process match is on the key's "processId-" part, so process 12 is
@@ -480,7 +487,7 @@ namespace Flow.SessionManagement.AudioSessions
                 {
                     using (var enumerator = new MMDeviceEnumerator())
                     {
-                        foreach (var device in new MMDeviceEnumerator().EnumerateAudioEndPoints(DataFlow.Render, DeviceState.Active | DeviceState.Unplugged))
+                        foreach (var device in enumerator.EnumerateAudioEndPoints(DataFlow.Render, DeviceState.Active | DeviceState.Unplugged))
                         {
                             try
                             {
@@ -528,7 +535,7 @@ namespace Flow.SessionManagement.AudioSessions
 
                     using (var enumerator = new MMDeviceEnumerator())
                     {
-                        foreach (var device in new MMDeviceEnumerator().EnumerateAudioEndPoints(DataFlow.Render, DeviceState.Active | DeviceState.Unplugged))
+                        foreach (var device in enumerator.EnumerateAudioEndPoints(DataFlow.Render, DeviceState.Active | DeviceState.Unplugged))
                         {
                             try
                             {
@@ -536,9 +543,9 @@ namespace Flow.SessionManagement.AudioSessions
                                     continue;
 
                                 device.AudioSessionManager.RefreshSessions();
-                                // Calling this more than once adds the handler again for each
-                                // call, so repeated setups can deliver OnSessionCreated more than
-                                // once.
+                                // The handler is removed first, so a repeated setup after a reset
+                                // does not deliver OnSessionCreated more than once.
+                                device.AudioSessionManager.OnSessionCreated -= OnSessionCreated;
                                 device.AudioSessionManager.OnSessionCreated += OnSessionCreated;
                                 FlowLog.Log("Flow.AudioSessionNotifications.SetupMediaSessionCallbacks", Severity.Info, "Callbacks added for: " + device.FriendlyName);
                             }
