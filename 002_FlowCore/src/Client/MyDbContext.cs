@@ -47,7 +47,7 @@ namespace Flow.Core.Client
                 // The second set repeats the first five schemas under plural table names.
                 string AudioApplicationDataCreateSql2 = "CREATE TABLE audioapplicationdatas(id INTEGER PRIMARY KEY AUTOINCREMENT, processname VARCHAR(255) NOT NULL, contentcategory INT, lastmodifiedfromserver DATETIME, userselect INT, lastused DATETIME)";
 
-                string AudioWebsiteDataCreateSq22 = "CREATE TABLE audiowebsitedatas(id INTEGER PRIMARY KEY AUTOINCREMENT, website VARCHAR(255) UNIQUE NOT NULL, contentcategory INT, lastmodifiedfromserver DATETIME, userselect INT, lastused DATETIME)";
+                string AudioWebsiteDataCreateSql2 = "CREATE TABLE audiowebsitedatas(id INTEGER PRIMARY KEY AUTOINCREMENT, website VARCHAR(255) UNIQUE NOT NULL, contentcategory INT, lastmodifiedfromserver DATETIME, userselect INT, lastused DATETIME)";
 
                 string YouTubeCategoryCreateSql2 = "CREATE TABLE youtubecontentdatas(id INTEGER PRIMARY KEY AUTOINCREMENT, youtubecategory INT, contenttype VARCHAR(255) NOT NULL, contentcategory INT, lastmodifiedfromserver DATETIME, userselect INT)";
 
@@ -70,7 +70,7 @@ namespace Flow.Core.Client
                     ctx.Database.ExecuteSqlCommand(DailyMotionCreateSql);
 
                     ctx.Database.ExecuteSqlCommand(AudioApplicationDataCreateSql2);
-                    ctx.Database.ExecuteSqlCommand(AudioWebsiteDataCreateSq22);
+                    ctx.Database.ExecuteSqlCommand(AudioWebsiteDataCreateSql2);
                     ctx.Database.ExecuteSqlCommand(YouTubeCategoryCreateSql2);
                     ctx.Database.ExecuteSqlCommand(VimeoCreateSql2);
                     ctx.Database.ExecuteSqlCommand(DailyMotionCreateSql2);
@@ -88,11 +88,11 @@ namespace Flow.Core.Client
         /// query, so rows never loaded return false.
         /// </summary>
         public bool YouTubeCategoryExists(string category) {
-            foreach (YoutubeContentData category2 in YoutubeContentData.Local)
+            foreach (YoutubeContentData content in YoutubeContentData.Local)
             {
                 // Ordinal, case-sensitive match against ContentType; a null category matches only
                 // rows whose ContentType is null.
-                if (category2.ContentType == category)
+                if (content.ContentType == category)
                 {
                     return true;
                 }

@@ -72,16 +72,16 @@ namespace Flow.Core.Client {
         #endregion
         #region lastmodifiedfromserver
 
-        private Nullable<System.DateTime> _lastmodifiediFromServer;
+        private Nullable<System.DateTime> _lastmodifiedfromserver;
 
         /// <summary>
         /// データが更新された時間
         /// </summary>
-        /// <value>The last modifiediFromServer.</value>
+        /// <value>The last modified from server.</value>
         [Column("lastmodifiedfromserver")]
         public Nullable<System.DateTime> LastModifiedFromServer {
-            get { return _lastmodifiediFromServer; }
-            set { _lastmodifiediFromServer = value; }
+            get { return _lastmodifiedfromserver; }
+            set { _lastmodifiedfromserver = value; }
         }
 
         #endregion
