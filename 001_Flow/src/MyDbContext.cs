@@ -29,7 +29,7 @@ namespace Flow {
             {
                 // Column names and types here must stay in step with the [Column] attributes on
                 // the model classes. AUTOINCREMENT backs the Identity ID.
-                string loadIndexTable = "CREATE TABLE audioapplicationdata(id INTEGER PRIMARY KEY AUTOINCREMENT, " +
+                string audioApplicationDataCreateSql = "CREATE TABLE audioapplicationdata(id INTEGER PRIMARY KEY AUTOINCREMENT, " +
                                                                       "processname VARCHAR(255) NOT NULL, " +
                                                                       "contentcategory INT, " +
                                                                       "lastmodifiedfromserver DATETIME, " +
@@ -37,24 +37,24 @@ namespace Flow {
                                                                       "lastused DATETIME)";
                 // UNIQUE on website means inserting a second row for the same site fails at
                 // SaveChanges.
-                string loadIndexTable2 = "CREATE TABLE audiowebsitedata(id INTEGER PRIMARY KEY AUTOINCREMENT, " +
+                string audioWebsiteDataCreateSql = "CREATE TABLE audiowebsitedata(id INTEGER PRIMARY KEY AUTOINCREMENT, " +
                                                                         "website VARCHAR(255) UNIQUE NOT NULL, " +
                                                                         "contentcategory INT, " +
                                                                         "lastmodifiedfromserver DATETIME, " +
                                                                         "userselect INT, " +
                                                                         "lastused DATETIME)";
-                string loadIndexTable3 = "CREATE TABLE youtubecontentdata(id INTEGER PRIMARY KEY AUTOINCREMENT, " +
+                string youtubeContentDataCreateSql = "CREATE TABLE youtubecontentdata(id INTEGER PRIMARY KEY AUTOINCREMENT, " +
                                                                       "contentlanguage VARCHAR(255) NOT NULL, " +
                                                                       "contenttype VARCHAR(255) NOT NULL, " +
                                                                       "contentcategory INT, " +
                                                                       "lastmodifiedfromserver DATETIME, " +
                                                                       "userselect INT)";
-                string loadIndexTable4 = "CREATE TABLE vimeocontentdata(id INTEGER PRIMARY KEY AUTOINCREMENT, " +
+                string vimeoContentDataCreateSql = "CREATE TABLE vimeocontentdata(id INTEGER PRIMARY KEY AUTOINCREMENT, " +
                                                                       "contenttype VARCHAR(255) NOT NULL, " +
                                                                       "contentcategory INT, " +
                                                                       "lastmodifiedfromserver DATETIME, " +
                                                                       "userselect INT)";
-                string loadIndexTable5 = "CREATE TABLE dailymotioncontentdata(id INTEGER PRIMARY KEY AUTOINCREMENT, " +
+                string dailyMotionContentDataCreateSql = "CREATE TABLE dailymotioncontentdata(id INTEGER PRIMARY KEY AUTOINCREMENT, " +
                                                                       "contenttype VARCHAR(255) NOT NULL, " +
                                                                       "contentcategory INT, " +
                                                                       "lastmodifiedfromserver DATETIME, " +
@@ -62,11 +62,11 @@ namespace Flow {
 
                 // The database must exist before the table commands run, so this call comes first.
                 context.Database.CreateIfNotExists();
-                context.Database.ExecuteSqlCommand(loadIndexTable);
-                context.Database.ExecuteSqlCommand(loadIndexTable2);
-                context.Database.ExecuteSqlCommand(loadIndexTable3);
-                context.Database.ExecuteSqlCommand(loadIndexTable4);
-                context.Database.ExecuteSqlCommand(loadIndexTable5);
+                context.Database.ExecuteSqlCommand(audioApplicationDataCreateSql);
+                context.Database.ExecuteSqlCommand(audioWebsiteDataCreateSql);
+                context.Database.ExecuteSqlCommand(youtubeContentDataCreateSql);
+                context.Database.ExecuteSqlCommand(vimeoContentDataCreateSql);
+                context.Database.ExecuteSqlCommand(dailyMotionContentDataCreateSql);
                 context.SaveChanges();
             }
         }
