@@ -40,11 +40,11 @@ namespace Flow
                     FormMain.OpenSmartAudioGui();
                 #endregion
                 #region Flow already open check
-                Process[] p2 = Process.GetProcessesByName(Path.GetFileNameWithoutExtension(Assembly.GetEntryAssembly().Location));
+                Process[] flowProcesses = Process.GetProcessesByName(Path.GetFileNameWithoutExtension(Assembly.GetEntryAssembly().Location));
                 int curSessId = Process.GetCurrentProcess().SessionId;
                 // The list includes this process, so more than one match means another copy is
                 // already running in this session; copies in other sessions are ignored.
-                CommandLine.FlowAlreadyOpen = p2.Where(c => c.SessionId == curSessId).ToArray().Count() > 1;
+                CommandLine.FlowAlreadyOpen = flowProcesses.Where(c => c.SessionId == curSessId).Count() > 1;
 
                 // An error relaunch starts even when a copy is open.
                 if (CommandLine.FlowAlreadyOpen && !CommandLine.ErrorRelaunch)

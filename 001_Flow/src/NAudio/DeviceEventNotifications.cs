@@ -27,7 +27,7 @@ namespace Flow.NAudio
             try
                 {
                 notificationClient = new NotificationClientImplementation ();
-                notifyClient = (IMMNotificationClient)notificationClient;
+                notifyClient = notificationClient;
                 deviceEnum.RegisterEndpointNotificationCallback (notifyClient);
                 NotificationClientImplementation.GetEndpointType ();
                 }

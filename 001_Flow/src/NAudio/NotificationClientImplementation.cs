@@ -125,7 +125,7 @@ namespace Flow.NAudio
                                         if (endpoint.Properties.Get(property).Equals(PropertyKeys.PKEY_AudioEndpoint_FormFactor))
                                         {
                                             uint val = (UInt32)endpoint.Properties.GetValue(property).Value;
-                                            if (val == (uint)3) //Headphones
+                                            if (val == 3) //Headphones
                                             {
                                                 endpointType = RenderEndpointType.Headphone;
                                                 FlowLog.Log("Flow.NAudio.NotificationClientImplementation.OnDefaultDeviceChanged", Severity.Info, "Endpoint type=HeadphoneEndpoint name=" + endpoint.FriendlyName);
@@ -134,7 +134,7 @@ namespace Flow.NAudio
                                                 // endpoint already found to be headphones.
                                                 break;
                                             }
-                                            else if (val == (uint)5) //Headset
+                                            else if (val == 5) //Headset
                                             {
                                                 endpointType = RenderEndpointType.Headset;
                                                 FlowLog.Log("Flow.NAudio.NotificationClientImplementation.OnDefaultDeviceChanged", Severity.Info, "Endpoint type=HeadsetEndpoint name=" + endpoint.FriendlyName);
